@@ -10,7 +10,7 @@ namespace AllToolsDll
     public class ExecSQL
     {
 
-        public static readonly string WebApiUrlEnc = "+LBx/xfw0WZEtdDvJEtP2pZ3skmB6emj/Qhlq5DpVkn4QMYg+44RKRh5xcLl2R/wYq1EOhA4KqAybPplbi01PTWmYuH+lAwtosuqOND3+UA=";
+        public static readonly string WebApiUrlEnc = Environment.GetEnvironmentVariable("WebApiUrlEnc") ?? "+LBx/xfw0WZEtdDvJEtP2pZ3skmB6emj/Qhlq5DpVkn4QMYg+44RKRh5xcLl2R/wYq1EOhA4KqAybPplbi01PTWmYuH+lAwtosuqOND3+UA=";
         public static string WebApiUsername;
         public static string WebApiPassword;
         public static string Application;
