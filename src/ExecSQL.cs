@@ -11,9 +11,13 @@ namespace AllToolsDll
     {
 
         public static readonly string WebApiUrlEnc = Environment.GetEnvironmentVariable("WebApiUrlEnc") ?? "+LBx/xfw0WZEtdDvJEtP2pZ3skmB6emj/Qhlq5DpVkn4QMYg+44RKRh5xcLl2R/wYq1EOhA4KqAybPplbi01PTWmYuH+lAwtosuqOND3+UA=";
+        [ThreadStatic]
         public static string WebApiUsername;
+        [ThreadStatic]
         public static string WebApiPassword;
+        [ThreadStatic]
         public static string Application;
+        [ThreadStatic]
         public static string ClientId;
 
         public string ExecProc(string sqlProc, string ahKodu, string userNameEnc, string passwordEnc, string application)

@@ -32,6 +32,7 @@ namespace AllToolsDll.Tests
                 Assert.Contains("\"SonucKodu\":0", Run("SELECT * FROM Yok"));
                 Assert.Contains("\"SonucKodu\":0", Run("SELECT 1", "wrong"));
                 Assert.Contains("\"SonucKodu\":2", new ExecSQL().ExecProc("SELECT 1", "1", "test", PelvavioCryptoUtils.AES128_Encrypt("secret"), "tests"));
+                Parallel.For(0, 2, j => { for (var i = 0; i < 100; i++) Assert.Contains("\"SonucKodu\":" + (1 - j), Run("SELECT 1", j == 0 ? "secret" : "wrong")); });
             }
             finally
             {
