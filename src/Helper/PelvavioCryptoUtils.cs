@@ -10,18 +10,22 @@ namespace AllToolsDll.Helper
 
         private static ICryptoTransform __Get_AES128_Transform(bool AsDecryptor)
         {
-            var sha256 = new SHA256CryptoServiceProvider();
-            byte[] keyBytes = sha256.ComputeHash(Encoding.Unicode.GetBytes(EncryptPassword));
+            byte[] keyBytes;
+            using (var sha256 = new SHA256CryptoServiceProvider())
+                keyBytes = sha256.ComputeHash(Encoding.Unicode.GetBytes(EncryptPassword));
 
             byte[] key = new byte[16];
             byte[] iv = new byte[16];
 
             Buffer.BlockCopy(keyBytes, 0, key, 0, 16);
 
-            if (AsDecryptor)
-                return new AesCryptoServiceProvider().CreateDecryptor(key, iv);
-            else
-                return new AesCryptoServiceProvider().CreateEncryptor(key, iv);
+            using (var aes = new AesCryptoServiceProvider())
+            {
+                if (AsDecryptor)
+                    return aes.CreateDecryptor(key, iv);
+                else
+                    return aes.CreateEncryptor(key, iv);
+            }
         }
         public static string AES128_Encrypt(string Value)
         {
