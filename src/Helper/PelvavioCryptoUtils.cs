@@ -36,11 +36,11 @@ namespace AllToolsDll.Helper
 
             try
             {
-                byte[] cipherBytes = Encoding.Unicode.GetBytes(Value);
+                byte[] plainBytes = Encoding.Unicode.GetBytes(Value);
                 using (var i_transform = __Get_AES128_Transform(AsDecryptor: false))
                 {
-                    byte[] result = i_transform.TransformFinalBlock(cipherBytes, 0, cipherBytes.Length);
-                    cipherBytes = null;
+                    byte[] result = i_transform.TransformFinalBlock(plainBytes, 0, plainBytes.Length);
+                    plainBytes = null;
                     return Convert.ToBase64String(result);
                 }
             }
