@@ -40,7 +40,6 @@ namespace AllToolsDll.Helper
                 using (var i_transform = __Get_AES128_Transform(AsDecryptor: false))
                 {
                     byte[] result = i_transform.TransformFinalBlock(plainBytes, 0, plainBytes.Length);
-                    plainBytes = null;
                     return Convert.ToBase64String(result);
                 }
             }
@@ -59,7 +58,6 @@ namespace AllToolsDll.Helper
             using (var i_transform = __Get_AES128_Transform(AsDecryptor: true))
             {
                 byte[] result = i_transform.TransformFinalBlock(cipherBytes, 0, cipherBytes.Length);
-                cipherBytes = null;
                 return Encoding.Unicode.GetString(result);
             }
         }
