@@ -57,8 +57,7 @@ namespace AllToolsDll
             request.AddHeader("Content-Type", "application/x-www-form-urlencoded");
             request.AddParameter("EncryptData", "false");
             request.AddParameter("SqlScript", sqlEnc);
-            IRestResponse response = client.Execute(request);
-            return response;
+            return client.Execute(request);
         }
     }
 }
